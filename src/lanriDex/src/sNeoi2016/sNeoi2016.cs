@@ -69,9 +69,9 @@ namespace sEAA
             this.driver.SwitchTo().Frame("MenuFrame");
 
             //Wait until ready content frame load
-            this.wait.Until(d => d.FindElements(By.Id(path_01)).Count > 0);
+            this.wait.Until(d => d.FindElements(By.XPath(path_01)).Count > 0);
 
-            this.driver.FindElement(By.Id(path_01)).Click();
+            this.driver.FindElement(By.XPath(path_01)).Click();
 
             if(m_pre.mEtimaElegxou)
                 ClickAndGo(m_pre, "cspbItm", "Αίτημα Ελέγχου");
@@ -586,7 +586,7 @@ namespace sEAA
 
             clNeoi2016 m_pre = new clNeoi2016();
             String myXml = "";
-            if (!File.Exists(Application.StartupPath + "\\sample.xml"))
+            if (!File.Exists(Path.Combine(Application.StartupPath, "sample.xml")))
             {
                 String msg = "Δεν βρέθηκε το αρχείο sample.xml! H εφαρμογή θα τερματιστεί!";
                 this.mlog(msg);
@@ -596,7 +596,7 @@ namespace sEAA
                 Application.Exit();
             }
 
-            using (StreamReader sr = new StreamReader(Application.StartupPath + "\\sample.xml"))
+            using (StreamReader sr = new StreamReader(Path.Combine(Application.StartupPath, "sample.xml")))
             {
                 myXml = sr.ReadToEnd();
             }
