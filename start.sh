@@ -28,7 +28,7 @@ nss=sql:$home/.pki/nssdb
 runuser -u $runas -- mkdir -p "$home/.pki/nssdb"
 runuser -u $runas -- certutil -d $nss -L >/dev/null 2>&1 || runuser -u $runas -- certutil -d $nss -N --empty-password
 runuser -u $runas -- certutil -d $nss -D -n mis-stand-in >/dev/null 2>&1 || true
-runuser -u $runas -- certutil -d $nss -A -t "CT,," -n mis-stand-in -i "$out/mis.pem"
+runuser -u $runas -- certutil -d $nss -A -t "CT,," -n mis-stand-in -a < "$out/mis.pem"
 grep -q ' www.ependyseis.gr' /etc/hosts || echo '127.0.0.1 www.ependyseis.gr stats.example' >> /etc/hosts
 
 # the value of the one-line element $1 in the XML file $2
