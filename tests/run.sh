@@ -85,6 +85,20 @@ test_control() {
     log | grep -q 'ΙI-3 ΓΕΩΡΓΙΚΗ ΕΚΜΕΤΑΛΛΕΥΣΗ ΚΑΤΑ ΤΗΝ ΟΛΟΚΛΗΡΩΣΗ'
 }
 
+test_row_error() { # a row the site cannot take (the animal card lacks FarmCode) stops the run: nothing saved, no closing message
+  local pages=$out/mis/pages ok=1
+  sed -i "s/'AA', 'FarmCode', 'Location', 'GenCode'/'AA', 'Location', 'GenCode'/" "$pages/editor.html"
+  sample_with > "$data/row.xml"
+  if start_mis && launch "$data/row.xml" && press; then
+    for i in $(seq 60); do log 2>/dev/null | grep -q 'javascript error' && break; sleep 1; done
+    sleep 5
+    log | grep -q 'javascript error' && ! log | grep -q 'ΒΑΣΙΚΑ ΣΤΟΙΧΕΙΑ' && ! window "Ενημέρωση" 1 > /dev/null &&
+      [ "$(jq -c .requests.mod.saves "$state")" = '[]' ] && ok=0
+  fi
+  cp "$root/stubs/mis/pages/editor.html" "$pages/editor.html"
+  return $ok
+}
+
 test_close_on_complete() {
   sample_with -e 's:<mCloseOnComplete>false<:<mCloseOnComplete>true<:' -e '/<Step03>/,/<\/Step04>/d' > "$data/close.xml"
   launch "$data/close.xml" && press && answer "Ενημέρωση" || return 1
@@ -93,7 +107,7 @@ test_close_on_complete() {
 }
 
 passed=0 failed=0
-for t in test_window test_settings_errors test_modification test_delete test_control test_close_on_complete; do
+for t in test_window test_settings_errors test_modification test_delete test_control test_row_error test_close_on_complete; do
   if $t; then passed=$((passed + 1)); echo "ok $t"; else failed=$((failed + 1)); echo "FAILED $t"; log 2>/dev/null | tail -n 5; fi
   pkill -9 -u $runas; sleep 1
 done

@@ -100,7 +100,7 @@ namespace sEAA
 
                 if (m_pre.Step03 != null)
                 {
-                    this.ProccessEE(m_pre);
+                    if (this.ProccessEE(m_pre) < 0) return;
                 }
             }
             else 
@@ -108,12 +108,12 @@ namespace sEAA
                 clickStep("ΣΤΟΙΧΕΙΑ ΓΕΩΡΓΙΚΗΣ ΕΚΜΕΤΑΛΛΕΥΣΗΣ (ΑΡΧΙΚΗ ΚΑΙ ΜΕΛΛΟΝΤΙΚΗ ΚΑΤΑΣΤΑΣΗ)");
                 mDelay(m_pre.mSpeed * 4);
 
-                if (m_pre.Step03 != null) { this.ProccessStepIII(m_pre); }
+                if (m_pre.Step03 != null) { if (this.ProccessStepIII(m_pre) < 0) return; }
                         
                 clickStep("ΣΤΟΙΧΕΙΑ ΕΠΙΧΕΙΡΗΜΑΤΙΚΟΥ ΣΧΕΔΙΟΥ");
                               
                 mDelay(m_pre.mSpeed * 6);
-                if (m_pre.Step04 != null) { this.ProccessStepIV(m_pre); }
+                if (m_pre.Step04 != null) { if (this.ProccessStepIV(m_pre) < 0) return; }
             }
             MessageBox.Show("Η διαδικασία ολοκληρώθηκε με επιτυχία!", "Ενημέρωση");
 
