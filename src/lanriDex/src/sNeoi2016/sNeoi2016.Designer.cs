@@ -67,7 +67,7 @@ namespace sEAA
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "sEAA";
             this.Text = "sEAA";
-            this.Load += new System.EventHandler(this.sAA63_Load);
+            this.Load += new System.EventHandler(this.sEAA_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

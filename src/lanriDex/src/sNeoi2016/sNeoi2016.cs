@@ -756,7 +756,7 @@ namespace sEAA
             return false;
         }
 
-        private void sAA63_Load(object sender, EventArgs e)
+        private void sEAA_Load(object sender, EventArgs e)
         {
             this.Text = string.Format(Application.ProductName + " - v.{0}",
                 Application.ProductVersion);
