@@ -880,11 +880,11 @@ namespace sEAA
         private void DeleteMeletesStepIII(clNeoi2016 m_pre, string btns, string btns_yes)
         {
 
-            IList<IWebElement> ChallengeLinks1 = driver.FindElements(By.XPath(btns)).ToList();
+            IList<IWebElement> deleteIcons = driver.FindElements(By.XPath(btns));
 
             //List numbers of delete icons
             int i = 1;
-            foreach (IWebElement link in ChallengeLinks1)
+            foreach (IWebElement link in deleteIcons)
             {
                 driver.FindElement(By.XPath("*//tr[contains(@id, '"+ link.GetAttribute("id").ToString() +"')]/td[11]/button")).Click();
 
