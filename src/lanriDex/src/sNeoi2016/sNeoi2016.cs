@@ -56,7 +56,7 @@ namespace sEAA
 
             using (var client = new WebClient())
             {
-                var response = client.UploadString(url, postData);
+                client.UploadString(url, postData);
 
             }
 
@@ -663,10 +663,9 @@ namespace sEAA
             this.txtLog.AppendText(s + Environment.NewLine);
             Application.DoEvents();
 
-            StreamWriter sw = null;
             string logName = "Log_" + DateTime.Now.ToString("yy.MM.dd") + ".txt";
             string currentPah = Path.Combine(Application.StartupPath, logName);
-            sw = new StreamWriter(currentPah, true, Encoding.UTF8);
+            StreamWriter sw = new StreamWriter(currentPah, true, Encoding.UTF8);
             s = DateTime.Now.ToString("yy.MM.dd HH:mm:ss") + " " + s;
             sw.WriteLine(s);
             sw.Close();
@@ -681,9 +680,8 @@ namespace sEAA
         //Element Manipulation
         private String setValueOfElement(String elem, String mValue)
         {
-            String exec = "";
             mValue = (mValue ?? "").Replace("\\", "\\\\").Replace("`", "\\`").Replace("${", "\\${");
-            exec = @" 
+            String exec = @" 
                     var ctl = document.querySelectorAll('" + elem +@"');
 
                     var idx = -1;
@@ -705,8 +703,7 @@ namespace sEAA
         }
         private void clickElement(String selector)
         {
-            String exec = "";
-            exec = @"var ctl = document.querySelectorAll('" + selector + @"');                   
+            String exec = @"var ctl = document.querySelectorAll('" + selector + @"');                   
                     ctl[0].click();";
                     
             this.js.ExecuteScript(exec);
@@ -768,8 +765,7 @@ namespace sEAA
             this.mDelay(m_pre.mSpeed);
             
             //Start Process
-            string exec = "";
-            exec = @" 
+            string exec = @" 
                     var ctl = document.getElementsByTagName('input');
 
                     var idx = -1;
@@ -795,8 +791,7 @@ namespace sEAA
             this.mDelay(m_pre.mSpeed);
 
             //Start Process
-            string exec = "";
-            exec = @" 
+            string exec = @" 
                     var ctl = document.getElementsByClassName('cspbItm');
 
                     var idx = -1;
